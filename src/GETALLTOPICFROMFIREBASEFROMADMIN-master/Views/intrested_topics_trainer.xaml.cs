@@ -1,0 +1,138 @@
+using Plugin.Connectivity;
+using altevik.Models;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace altevik.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class intrested_topics_trainer : ContentPage
+    {
+        String token;
+        String type;
+
+        public intrested_topics_trainer(String tok, String type1)
+        {
+            InitializeComponent();
+            topiclist8.RefreshCommand = new Command(() =>
+            {
+                loadtopics();
+
+                topiclist8.IsRefreshing = false;
+            });
+
+            token = tok;
+            type = type1;
+            Loading.IsVisible = false;
+            loadtopics();
+        }
+        private async void loadtopics()
+        {
+
+            Loading.IsVisible = true;
+
+            HttpClient client = new HttpClient();
+
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            client.BaseAddress = new Uri(appconstants.baseurl);
+            user_type_token fm = new user_type_token() { token = token, type = type };
+            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(fm), Encoding.UTF8, "application/json");
+
+            var resultss = await client.PostAsync("Trainer_orders", content);
+            resultss.EnsureSuccessStatusCode();
+            string message = await resultss.Content.ReadAsStringAsync();
+            if (message != "")
+            {
+                var res = Newtonsoft.Json.JsonConvert.DeserializeObject<trainer_orders_model>(message);
+                if (!String.IsNullOrEmpty(res.error))
+                {
+                    Loading.IsVisible = false;
+                    if (res.error == "Session Expired")
+                    {
+                        await DisplayAlert("", res.error, "close");
+                        App.Tokendatabasecontroller.truncatetoken();
+                        Application.Current.MainPage = new main_screen_altevik();
+                    }
+                    else
+                    {
+                        await DisplayAlert("Alert", res.error, "Close");
+                    }
+                }
+                else
+                {
+                    
+                    Loading.IsVisible = false;
+
+                    if (res.trainer_orders!=null)
+                    {
+                        topiclist8.ItemsSource = new List<TrainerOrder>(res.trainer_orders);
+                    }
+                    else{
+                        Loading.IsVisible = false;
+                        await DisplayAlert("Alert", "No Data Present", "Close");
+                    }
+
+                    
+                }
+            }
+        }
+
+        private async void topiclist8_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            var notesp = e.SelectedItem as TrainerOrder;
+            if (notesp == null)
+                return;
+
+            var topicco = notesp.Topic_Code;
+
+            
+                var answer = await DisplayAlert("", "Are you sure you want to cancel", "Yes", "No");
+                if (answer)
+                {
+                    
+                    Loading.IsVisible = true;
+
+                    HttpClient client = new HttpClient();
+
+                    client.DefaultRequestHeaders.Accept.Clear();
+                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    client.BaseAddress = new Uri(appconstants.baseurl);
+                    topicregistration_model fm = new topicregistration_model() { token = token, type = type,topiccode=topicco };
+                    var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(fm), Encoding.UTF8, "application/json");
+
+                    var resultss = await client.PostAsync("cancel_order_trainer", content);
+                    resultss.EnsureSuccessStatusCode();
+                    string message = await resultss.Content.ReadAsStringAsync();
+                    if (message != "")
+                    {
+                       
+                        Loading.IsVisible = false;
+
+                        var res = Newtonsoft.Json.JsonConvert.DeserializeObject<erroro_model_alnelor>(message);
+                        if (res.error == "Session Expired")
+                        {
+                            App.Tokendatabasecontroller.truncatetoken();
+                            await DisplayAlert("", res.error, "close");
+
+                            Application.Current.MainPage = new main_screen_altevik();
+
+                        }
+                        else
+                        {
+                            await DisplayAlert("", res.error, "Close");
+                            loadtopics();
+                        }
+                        
+                    }
+                }
+            
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace altevik.Models
+{
+    public class trainer_alloted_topic
+    {
+        public List<TrainerAllotedTopic> trainer_alloted_topics { get; set; }
+        public string error { get; set; }
+    }
+
+    public class TrainerAllotedTopic
+    {
+        public string Topic_Name { get; set; }
+        public string Topic_Code { get; set; }
+        public object Date { get; set; }
+        public object Time { get; set; }
+        public object company { get; set; }
+        public object Duration { get; set; }
+        public string Venue { get; set; }
+        public object Topic_Heading { get; set; }
+        public object Topic_Content { get; set; }
+        public object Topic_Benefit { get; set; }
+        public object topic_material { get; set; }
+        public object Training_Goal { get; set; }
+        public object Training_Outline { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace altevik
+{
+    public interface sqlite_interface
+    {
+        SQLiteConnection getconnection();
+    }
+}

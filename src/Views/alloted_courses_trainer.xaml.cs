@@ -1,0 +1,142 @@
+namespace altevik.Views
+{
+    using Newtonsoft.Json;
+    using System;
+    using System.Collections.Generic;
+    using System.Net.Http;
+    using System.Net.Http.Headers;
+    using System.Text;
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+    using altevik.Models;
+    /// <summary>
+    /// Page listing the topics allotted to a trainer.
+    /// </summary>
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class alloted_courses_trainer : ContentPage
+    {
+        string token;
+        string type;
+        /// <summary>
+        /// Initializes a new instance of the <see cref="alloted_courses_trainer"/> class.
+        /// </summary>
+        public alloted_courses_trainer(string tok,string type1)
+        {
+            InitializeComponent();
+            token = tok;
+            type = type1;
+            topiclist10.RefreshCommand = new Command(() => { loadtopics(); topiclist10.IsRefreshing = false; });
+            loadtopics();
+            Loading.IsVisible = false;
+        }
+        /// <summary>
+        /// Loads the topics allotted to the trainer.
+        /// </summary>
+        private async void loadtopics()
+        {
+            Loading.IsVisible = true;
+            var operation = new HttpClient();
+            operation.DefaultRequestHeaders.Accept.Clear();
+            operation.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            operation.BaseAddress = new Uri(appconstants.baseurl);
+            HttpContent content = new StringContent(JsonConvert.SerializeObject(new user_type_token() { token = token, type = type }), Encoding.UTF8, "application/json");
+            string url = "Trainer_orders";
+
+            HttpResponseMessage response = await operation.PostAsync(url, content);
+            response.EnsureSuccessStatusCode();
+
+            string result = await response.Content.ReadAsStringAsync();
+
+            if (result != "")
+            {
+                trainer_alloted_topic res = JsonConvert.DeserializeObject<trainer_alloted_topic>(result);
+
+                if (!string.IsNullOrEmpty(res.error))
+                {
+                    Loading.IsVisible = false;
+                    if (res.error == "Session Expired")
+                    {
+                        await DisplayAlert("", res.error, "close");
+                        App.Tokendatabasecontroller.truncatetoken();
+                        Xamarin.Forms.Application.Current.MainPage = new main_screen_altevik();
+                    }
+                    await DisplayAlert("Alert", res.error, "Close");
+                }
+                else
+                {
+                    Loading.IsVisible = false;
+                    if (res != null)
+                    {
+                        if (res.trainer_alloted_topics != null)
+                        {
+                            topiclist10.ItemsSource = new List<TrainerAllotedTopic>(res.trainer_alloted_topics);
+                        }
+                        else
+                        {
+                            Loading.IsVisible = false;
+                            await DisplayAlert("Alert", "No Data Present", "Close");
+                        }
+                    }
+                    else
+                    {
+                        Loading.IsVisible = false;
+                        await DisplayAlert("Alert", "No Data Present", "Close");
+                    }
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Handles the ItemSelected event of the topiclist10 control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="SelectedItemChangedEventArgs"/> instance containing the event data.</param>
+        private async void topiclist10_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            var res = e.SelectedItem as TrainerAllotedTopic;
+            if (res == null)
+            {
+                return;
+            }
+            string topicco = res.Topic_Code;
+            bool answer = await DisplayAlert("", "Are you sure you want to cancel", "Yes","No");
+            if (answer)
+            {
+                Loading.IsVisible = true;
+                var operation = new HttpClient();
+                operation.DefaultRequestHeaders.Accept.Clear();
+                operation.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+                operation.BaseAddress = new Uri(appconstants.baseurl);
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(new topicregistration_model() { token = token,type =type,topiccode=topicco }), Encoding.UTF8, "application/json");
+                string url = "cancel_order_trainer";
+
+                HttpResponseMessage response = await operation.PostAsync(url, content);
+                response.EnsureSuccessStatusCode();
+
+                string result = await response.Content.ReadAsStringAsync();
+                if (result != "")
+                {
+                    Loading.IsVisible = false;
+
+                    erroro_model_alnelor res1 = JsonConvert.DeserializeObject<erroro_model_alnelor>(result);
+                    if (res1.error == "Session Expired")
+                    {
+                        App.Tokendatabasecontroller.truncatetoken();
+                        await DisplayAlert("", res1.error, "close");
+                        Xamarin.Forms.Application.Current.MainPage = new main_screen_altevik();
+                    }
+                    else
+                    {
+                       await DisplayAlert("", res1.error, "Close");
+
+                    }
+                }
+
+            }
+        }
+    }
+}

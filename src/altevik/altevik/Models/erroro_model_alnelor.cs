@@ -1,0 +1,7 @@
+namespace altevik.Models
+{
+    public class erroro_model_alnelor
+    {
+        public string error { get; set; }
+    }
+}

@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using Newtonsoft.Json;
+using altevik.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace altevik.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Topic_Registration : ContentPage
+    {
+        string token;
+        string topic_code;
+        string type;
+        string top_name;
+        string duration;
+        string time;
+        string date;
+        string venue;
+        public Topic_Registration(string tok, string topic, string type1, string topname, string dura, string date1, string tim, string ven)
+        {
+            InitializeComponent();
+
+            Loading.IsVisible = false;
+            top_name = topname;
+            duration = dura;
+            date = date1;
+            time = tim;
+            token = tok;
+            type = type1;
+            venue = ven;
+            topic_code = topic;
+            loadlist();
+        }
+
+        private async void loadlist()
+        {
+            Loading.IsVisible = true;
+            HttpClient client = new HttpClient();
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            client.BaseAddress = new Uri(appconstants.baseurl);
+
+            var bon = new topicregistration_model
+            {
+                token = token,
+                type = type,
+                Topic_Code = topic_code
+               
+            };
+            var json = JsonConvert.SerializeObject(bon);
+            var content = new StringContent(json, Encoding.UTF8, "application/json");
+
+            HttpResponseMessage receive_message;
+            receive_message = await client.PostAsync("CourceDetails", content);
+            receive_message.EnsureSuccessStatusCode();
+
+            var dataobjects = await receive_message.Content.ReadAsStringAsync();
+            if (dataobjects != "")
+            {
+                var foo = JsonConvert.DeserializeObject<topic_details_model>(dataobjects);
+
+               if (!string.IsNullOrEmpty(foo.error))
+                {
+                    Loading.IsVisible = false;
+                    await DisplayAlert("Alert", foo.error, "Close");
+                }
+                else
+                {
+             
+
+                    Loading.IsVisible = false;
+                    if (foo.results.Count() > 0)
+                    {
+                        topiclist.ItemsSource = new List<Result>(foo.results);
+                    }
+                    else
+                    {
+
+                        Loading.IsVisible = false;
+
+                       await DisplayAlert("Alert", "No Data Present", "Close");
+                    }
+                    
+                }
+            }
+        }
+
+        private async void register_Clicked(object sender, EventArgs e)
+        {
+            bool op = await DisplayAlert("", "Are you sure you want to register to this topic", "Yes", "No");
+            if(op == true && type == "Trainee")
+            {
+                Loading.IsVisible = true;
+                HttpClient client = new HttpClient();
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                client.BaseAddress = new Uri(appconstants.baseurl);
+
+                var bon = new topic_regisrtation
+                {
+                    token = token,
+                    type = type,
+                    imgata = string.Empty,
+                    topic_code= topic_code
+
+                };
+                var json = JsonConvert.SerializeObject(bon);
+                var images = string.Empty;
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                
+                HttpResponseMessage receive_message;
+                receive_message = await client.PostAsync("Topic_Register", content);
+                receive_message.EnsureSuccessStatusCode();
+
+                var dataobjects = await receive_message.Content.ReadAsStringAsync();
+                if (dataobjects != null)
+                {
+                    var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
+
+                    if (type == "Trainee")
+                    {
+                        if (foo.error == "Session Expired")
+                        {
+                            Loading.IsVisible = false;
+                            App.Tokendatabasecontroller.truncatetoken();
+                            await DisplayAlert("",foo.error,"close");
+                            Application.Current.MainPage = new main_screen_altevik();
+                            return;
+
+                        }
+                        else
+                        {
+                            Loading.IsVisible = false;
+                            bool op1 = await DisplayAlert("", foo.error, "Yes", "No");
+                            if (op1)
+                            {
+
+
+                                Loading.IsVisible = true;
+                                HttpClient client1 = new HttpClient();
+                                client1.DefaultRequestHeaders.Accept.Clear();
+                                client1.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                                client1.BaseAddress = new Uri(appconstants.baseurl);
+
+                                var bon_new = new topic_regisrtation
+                                {
+                                    token = token,
+
+                                    topic_code = topic_code,
+                                    type = type
+
+                                };
+                                var json_new = JsonConvert.SerializeObject(bon_new);
+
+                                var content_new = new StringContent(json_new, Encoding.UTF8, "application/json");
+
+                                HttpResponseMessage receive_message_new;
+                                receive_message_new = await client1.PostAsync("Submit_check", content_new);
+                                receive_message_new.EnsureSuccessStatusCode();
+
+                               
+
+                                var dataobjects_new = await receive_message_new.Content.ReadAsStringAsync();
+                                if (dataobjects_new != "")
+                                {
+                                    var foo_new = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects_new);
+                                    if(foo_new.error == "Session Expired")
+                                    {
+                                        Loading.IsVisible = false;
+                                        App.Tokendatabasecontroller.truncatetoken();
+                                        await DisplayAlert("",foo_new.error,"close");
+                                        Application.Current.MainPage = new main_screen_altevik();
+                                    }
+                                    else
+                                    {
+                                        Loading.IsVisible = false;
+                                        
+                                        if (foo_new.error == "Verified")
+                                        {
+                                            await Navigation.PushAsync(new final_submission(token, type, topic_code, top_name, date, duration, time));
+                                            
+                                        }
+                                        else
+                                        {
+                                            await DisplayAlert("", foo_new.error, "Close");
+                                            
+                                        }
+
+                                    }
+                                   
+                                }
+                            }
+                            else
+                            {
+                                await Navigation.PopAsync();
+                            }
+                        }
+                    }
+                    
+                }
+            }
+            else if(op == true && type == "Trainer")
+            {
+                Loading.IsVisible = true;
+                HttpClient client = new HttpClient();
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                client.BaseAddress = new Uri(appconstants.baseurl);
+
+                var bon = new trainer_intrests_model
+                {
+                    token = token,
+                    type = type,
+                    topicname = top_name,
+                    venue = venue,
+                    topiccode= topic_code
+                };
+                var json = JsonConvert.SerializeObject(bon);
+                var images = string.Empty;
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+
+                HttpResponseMessage receive_message;
+                receive_message = await client.PostAsync("Trainer_topic_register", content);
+                receive_message.EnsureSuccessStatusCode();
+
+                var dataobjects = await receive_message.Content.ReadAsStringAsync();
+                if (dataobjects != null)
+                {
+                    var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
+                    if (foo.error == "Session Expired")
+                    {
+                        App.Tokendatabasecontroller.truncatetoken();
+                        Loading.IsVisible = false;
+                        await DisplayAlert("", foo.error, "close");
+                        Application.Current.MainPage = new main_screen_altevik();
+
+                    }
+                    else
+                    {
+                        Loading.IsVisible = false;
+                        await DisplayAlert("", foo.error, "close");
+                        await Navigation.PopAsync();
+                        
+                    }
+                }
+            }
+        }
+    }
+}
