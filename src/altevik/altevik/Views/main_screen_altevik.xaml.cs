@@ -1,6 +1,4 @@
-using altevik_Client_main;
 using altevik.Models;
-using altevik.Views.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
