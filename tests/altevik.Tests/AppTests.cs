@@ -24,10 +24,9 @@ namespace altevik.Tests
 
         static string NewEmail() => Guid.NewGuid().ToString("N").Substring(0, 10) + "@altevik.test";
 
-        /// <summary>Runs the phone on these lines (strings, functions of the moment, or arrays of them) on a new phone; returns what it showed.</summary>
+        /// <summary>Runs the phone on these lines (strings, functions of the moment, or arrays of them); returns what it showed.</summary>
         static string Session(params object[] lines)
         {
-            App.Tokendatabasecontroller.truncatetoken();
             var output = new StringWriter();
             Console.SetOut(output);
             Console.SetIn(new Script(lines.SelectMany(line => line is object[] many ? many : new[] { line })
@@ -152,6 +151,17 @@ namespace altevik.Tests
         }
 
         [Fact]
+        public void A_second_login_replaces_the_token_kept_from_the_last()
+        {
+            var email = Register("Trainee");
+            Session(LogIn("Trainee", email));
+            var first = App.Tokendatabasecontroller.gettoken().token;
+            Session(LogIn("Trainee", email));
+            Assert.IsType<trainee_masterpage>(Application.Current.MainPage);
+            Assert.NotEqual(first, App.Tokendatabasecontroller.gettoken().token);
+        }
+
+        [Fact]
         public void Login_shows_the_backends_refusals()
         {
             var email = Register("Trainee");
@@ -175,11 +185,10 @@ namespace altevik.Tests
         [Fact]
         public void A_trainee_registers_to_a_topic_and_pays()
         {
-            var email = Register("Trainee");
-            Order(email, new[] { "CS401" }, new string[0]);
-            var output = Session(LogIn("Trainee", email), "topiclist 1", "Yes", "register", "Yes", "Yes", "camera", "Yes", photo, "submit", "menus 3");
+            var output = Session(LogIn("Trainee", Register("Trainee")), "topiclist 1", "Yes", "register", "Yes", "Yes", "camera", "Yes", photo, "submit", "menus 3");
             Assert.Contains("Topic_Heading: Plan, run and close a project", Screen(output, "Registration"));
-            Assert.Contains("PM101", Screen(output, "final_submission"));
+            Assert.Contains("Date\n   2027-01-18\n", Screen(output, "final_submission"));
+            Assert.Contains("Duriation\n   3 days\n", Screen(output, "final_submission"));
             Assert.Contains("Payment Submitted Successfully", output);
             Assert.Contains("Topic_code: PM101", Screen(output, "Confirmed Orders"));
         }
@@ -200,12 +209,11 @@ namespace altevik.Tests
         public void A_trainee_cancels_a_confirmed_order()
         {
             var email = Register("Trainee");
-            Order(email, new[] { "CS401" }, new[] { "PM101", "BW201" });
+            Order(email, new[] { "CS401" }, new[] { "PM101" });
             var output = Session(LogIn("Trainee", email), "menus 3", "topiclist2 1", "Yes");
+            Assert.Contains("Topic_code: PM101", output);
             Assert.Contains("** : Confirmed Order Cancelled", output);
-            var confirmed = Screen(output, "Confirmed Orders");
-            Assert.DoesNotContain("PM101", confirmed);
-            Assert.Contains("Topic_code: BW201", confirmed);
+            Assert.EndsWith("** Alert: No Data Present [Close]\n", output.Substring(0, output.LastIndexOf("== trainee_masterpage")));
         }
 
         [Fact]

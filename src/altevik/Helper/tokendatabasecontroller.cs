@@ -50,7 +50,7 @@ namespace altevik
                 }
                 else
                 {
-                    return database.Insert(sql_Token_);
+                    return database.InsertOrReplace(sql_Token_);
                 }
             }
         }

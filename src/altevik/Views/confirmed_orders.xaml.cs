@@ -103,7 +103,7 @@ namespace altevik.Views
                 else
                 {
                     Loading.IsVisible = false;
-                    if (errorlogmodel.orders.myorders != null)
+                    if (errorlogmodel.orders.ConfirmOrder != null)
                     {
                         topiclist2.ItemsSource = new List<ConfirmOrder>(errorlogmodel.orders.ConfirmOrder);
                     }

@@ -22,7 +22,7 @@ namespace altevik.Views
         string time;
         string date;
         string venue;
-        public Topic_Registration(string tok, string topic, string type1, string topname, string dura, string date1, string tim, string ven)
+        public Topic_Registration(string tok, string topic, string type1, string topname, string date1, string dura, string tim, string ven)
         {
             InitializeComponent();
 
