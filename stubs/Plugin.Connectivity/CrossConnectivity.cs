@@ -1,14 +1,10 @@
-// Stand-in for Plugin.Connectivity: connected while one of this machine's network interfaces is up, loopback counted.
-using System.Linq;
-using System.Net.NetworkInformation;
-
+// Stand-in for Plugin.Connectivity: connected by the same check as the Xamarin.Essentials stand-in's network access.
 namespace Plugin.Connectivity
 {
     public class CrossConnectivity
     {
         public static CrossConnectivity Current { get; } = new CrossConnectivity();
 
-        public bool IsConnected => NetworkInterface.GetAllNetworkInterfaces().Any(network => network.OperationalStatus == OperationalStatus.Up
-            || network.NetworkInterfaceType == NetworkInterfaceType.Loopback && network.OperationalStatus != OperationalStatus.Down);
+        public bool IsConnected => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet;
     }
 }
