@@ -26,6 +26,8 @@ namespace altevik.Views
         {
             password.IsVisible = false;
             updates.IsVisible = true;
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -74,6 +76,12 @@ namespace altevik.Views
 
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         async void btn_update_Clicked(object sender, EventArgs e)
@@ -88,6 +96,8 @@ namespace altevik.Views
             {
                 mailchecked = "Yes";
             }
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -114,6 +124,12 @@ namespace altevik.Views
                     await DisplayAlert("", obj.error, "Close");
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         void changepass_Clicked(object sender, EventArgs e)
@@ -124,6 +140,8 @@ namespace altevik.Views
 
         async void Changepasswordapi_Clicked(object sender, EventArgs e)
         {
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -150,10 +168,18 @@ namespace altevik.Views
                 }
                 
             }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         async void getdetails()
         {
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -187,6 +213,12 @@ namespace altevik.Views
                         await DisplayAlert("Alert", "No Data Present", "Close");
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }

@@ -27,14 +27,16 @@ namespace altevik.Views
             token = tok;
             type = type1;
             topiclist10.RefreshCommand = new Command(() => { loadtopics(); topiclist10.IsRefreshing = false; });
-            loadtopics();
             Loading.IsVisible = false;
+            loadtopics();
         }
         /// <summary>
         /// Loads the topics allotted to the trainer.
         /// </summary>
         private async void loadtopics()
         {
+            try
+            {
             Loading.IsVisible = true;
             var operation = new HttpClient();
             operation.DefaultRequestHeaders.Accept.Clear();
@@ -61,6 +63,7 @@ namespace altevik.Views
                         await DisplayAlert("", res.error, "close");
                         App.Tokendatabasecontroller.truncatetoken();
                         Xamarin.Forms.Application.Current.MainPage = new main_screen_altevik();
+                        return;
                     }
                     await DisplayAlert("Alert", res.error, "Close");
                 }
@@ -86,7 +89,12 @@ namespace altevik.Views
                     }
                 }
             }
-
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         /// <summary>
@@ -105,6 +113,8 @@ namespace altevik.Views
             bool answer = await DisplayAlert("", "Are you sure you want to cancel", "Yes","No");
             if (answer)
             {
+                try
+                {
                 Loading.IsVisible = true;
                 var operation = new HttpClient();
                 operation.DefaultRequestHeaders.Accept.Clear();
@@ -135,7 +145,12 @@ namespace altevik.Views
 
                     }
                 }
-
+                }
+                catch (Exception ex)
+                {
+                    Loading.IsVisible = false;
+                    await DisplayAlert("Alert", ex.Message, "Close");
+                }
             }
         }
     }

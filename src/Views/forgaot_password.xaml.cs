@@ -52,6 +52,8 @@ namespace altevik.Views
 
 
 
+            try
+            {
             if (checkconnection() || checkiosconnection() == true)
             {
                 HttpClient client = new HttpClient();
@@ -90,6 +92,15 @@ namespace altevik.Views
                         await Navigation.PushModalAsync(new login_page(type));
                     }
                 }
+            }
+            else
+            {
+                await DisplayAlert("Alert", "Please check your internet connection", "Close");
+            }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 

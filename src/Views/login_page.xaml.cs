@@ -40,9 +40,9 @@ namespace altevik.Views
                 HttpResponseMessage response = await client.PostAsync("Login", content);
                 response.EnsureSuccessStatusCode();
                 string result = await response.Content.ReadAsStringAsync();
+                Loading.IsVisible = false;
                 if (result != "")
                 {
-                    Loading.IsVisible = false;
                     login_model log = JsonConvert.DeserializeObject<login_model>(result);
                     if (!string.IsNullOrEmpty(log.error))
                     {
@@ -54,9 +54,10 @@ namespace altevik.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 

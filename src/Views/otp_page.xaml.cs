@@ -101,6 +101,7 @@ namespace altevik.Views
                 catch (Exception e1)
                 {
                     this.Loading.IsVisible = false;
+                    await DisplayAlert("Alert", e1.Message, "Close");
                 }
             }
         }

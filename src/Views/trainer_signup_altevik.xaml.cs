@@ -77,10 +77,9 @@ namespace altevik.Views
                 var res = await client.PostAsync("CreateAccount", content);
                 res.EnsureSuccessStatusCode();
                 string resres = await res.Content.ReadAsStringAsync();
+                Loading.IsVisible = false;
                 if (resres != "")
                 {
-
-                    Loading.IsVisible = false;
 
                     erroro_model_alnelor errorr = JsonConvert.DeserializeObject<erroro_model_alnelor>(resres);
 
@@ -100,7 +99,8 @@ namespace altevik.Views
             }
             catch (Exception ex)
             {
-
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 

@@ -13,12 +13,15 @@ namespace altevik.Tests
     public class AppTests : IClassFixture<Backend>
     {
         const string Password = "password1";
+        /// <summary>The alert a page shows when a backend call fails.</summary>
+        const string Failed = "** Alert: Response status code does not indicate success: 404 (Not Found).";
         readonly Backend backend;
         readonly string photo = Path.Combine(Path.GetTempPath(), "altevik-photo.jpg");
 
         public AppTests(Backend backend)
         {
             this.backend = backend;
+            appconstants.baseurl = backend.Home;
             File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
         }
 
@@ -44,6 +47,12 @@ namespace altevik.Tests
             new object[] { "login", type, "UserNameEntry=" + email, "PasswordEntry=" + password, "login", Otp(email), "Login" };
 
         Func<string> Otp(string email) => () => "OTPEntry=" + backend.Mail(email);
+
+        /// <summary>This line typed while every backend call fails, or once they work again.</summary>
+        Func<string> Down(string line) => () => { appconstants.baseurl = backend.Home.Replace("/Home/", "/Down/"); return line; };
+        Func<string> Up(string line) => () => { appconstants.baseurl = backend.Home; return line; };
+
+        static int Count(string output, string text) => output.Split(text).Length - 1;
 
         string Register(string type, string email = null)
         {
@@ -102,7 +111,8 @@ namespace altevik.Tests
         public void A_trainee_signs_up_as_an_individual_or_a_corporate()
         {
             var individual = Session("signup", "Trainee", "type_picker=Individual", "UserNameEntry=" + NewEmail(),
-                "PasswordEntry=" + Password, "confirmPasswordEntry=" + Password, "signup");
+                "PasswordEntry=" + Password, "confirmPasswordEntry=" + Password, Down("signup"), Up("signup"));
+            Assert.Contains(Failed, individual);
             Assert.Contains("** Success: Registered Successfully", individual);
             Assert.IsType<save_profile_newuser>(Application.Current.TopPage);
             var corporate = Session("signup", "Trainee", "type_picker=Corparate", "company=Acme", "UserNameEntry=" + NewEmail(),
@@ -115,7 +125,9 @@ namespace altevik.Tests
         [Fact]
         public void A_trainer_signs_up()
         {
-            var output = Session("signup", "Trainer", "UserNameEntry=" + NewEmail(), "PasswordEntry=" + Password, "confirmPasswordEntry=" + Password, "signup23");
+            var output = Session("signup", "Trainer", "UserNameEntry=" + NewEmail(), "PasswordEntry=" + Password, "confirmPasswordEntry=" + Password,
+                Down("signup23"), Up("signup23"));
+            Assert.Contains(Failed, output);
             Assert.Contains("** Success: Registered Successfully", output);
             Assert.IsType<save_profile_newuser>(Application.Current.TopPage);
         }
@@ -166,8 +178,9 @@ namespace altevik.Tests
         {
             var email = Register("Trainee");
             var output = Session("login", "Trainee", "UserNameEntry=" + email, "PasswordEntry=wrong-password", "login",
-                "PasswordEntry=" + Password, "login", "OTPEntry=000000", "Login");
+                "PasswordEntry=" + Password, Down("login"), Up("login"), "OTPEntry=000000", "Login");
             Assert.Contains("** Alert: Wrong email or password", output);
+            Assert.Contains(Failed, output);
             Assert.Contains("** Alert: Wrong OTP", output);
             Assert.IsType<otp_page>(Application.Current.TopPage);
         }
@@ -176,8 +189,9 @@ namespace altevik.Tests
         public void A_forgotten_password_is_replaced_by_a_mailed_one()
         {
             var email = Register("Trainee");
-            var output = Session("login", "Trainee", "Forgot Password", "UserNameEntry=" + email, "forgotpass",
+            var output = Session("login", "Trainee", "Forgot Password", "UserNameEntry=" + email, Down("forgotpass"), Up("forgotpass"),
                 "UserNameEntry=" + email, (Func<string>)(() => "PasswordEntry=" + backend.Mail(email)), "login", Otp(email), "Login");
+            Assert.Contains(Failed, output);
             Assert.Contains("New Password Is Sent To your Registered MailId", output);
             Assert.IsType<trainee_masterpage>(Application.Current.MainPage);
         }
@@ -185,7 +199,9 @@ namespace altevik.Tests
         [Fact]
         public void A_trainee_registers_to_a_topic_and_pays()
         {
-            var output = Session(LogIn("Trainee", Register("Trainee")), "topiclist 1", "Yes", "register", "Yes", "Yes", "camera", "Yes", photo, "submit", "menus 3");
+            var output = Session(LogIn("Trainee", Register("Trainee")), Down("topiclist refresh"), Up("topiclist 1"), "Yes",
+                Down("register"), "Yes", Up("register"), "Yes", "Yes", "camera", "Yes", photo, "submit", "menus 3");
+            Assert.Equal(2, Count(output, Failed));
             Assert.Contains("Topic_Heading: Plan, run and close a project", Screen(output, "Registration"));
             Assert.Contains("Date\n   2027-01-18\n", Screen(output, "final_submission"));
             Assert.Contains("Duriation\n   3 days\n", Screen(output, "final_submission"));
@@ -198,7 +214,9 @@ namespace altevik.Tests
         {
             var email = Register("Trainee");
             Order(email, new[] { "PM101", "BW201" }, new string[0]);
-            var output = Session(LogIn("Trainee", email), "menus 2", "topiclist1 1", "Cancel", "Yes", "topiclist1 1", "Go to Payment");
+            var output = Session(LogIn("Trainee", email), "menus 2", Down("topiclist1 refresh"), "topiclist1 1", "Go to Payment",
+                "topiclist1 2", "Cancel", "Yes", Up("topiclist1 1"), "Cancel", "Yes", "topiclist1 1", "Go to Payment");
+            Assert.Equal(3, Count(output, Failed));
             Assert.Contains("** : Order Cancelled", output);
             Assert.DoesNotContain("PM101", Screen(output, "Registered Topics"));
             Assert.IsType<final_submission>(Detail);
@@ -210,7 +228,9 @@ namespace altevik.Tests
         {
             var email = Register("Trainee");
             Order(email, new[] { "CS401" }, new[] { "PM101" });
-            var output = Session(LogIn("Trainee", email), "menus 3", "topiclist2 1", "Yes");
+            var output = Session(LogIn("Trainee", email), "menus 3", Down("topiclist2 refresh"), "topiclist2 1", "Yes",
+                Up("topiclist2 refresh"), "topiclist2 1", "Yes");
+            Assert.Equal(2, Count(output, Failed));
             Assert.Contains("Topic_code: PM101", output);
             Assert.Contains("** : Confirmed Order Cancelled", output);
             Assert.EndsWith("** Alert: No Data Present [Close]\n", output.Substring(0, output.LastIndexOf("== trainee_masterpage")));
@@ -220,11 +240,12 @@ namespace altevik.Tests
         public void Users_see_and_update_their_profile_and_change_their_password()
         {
             var trainee = Register("Trainee");
-            var output = Session(LogIn("Trainee", trainee), "menus 4", "update", "website=altevik.example", "btn_update",
+            var output = Session(LogIn("Trainee", trainee), "menus 4", "update", "website=altevik.example", Down("btn_update"), Up("btn_update"),
                 "changepass", "old_pass=" + Password, "new_pass=password2", "Changepasswordapi", "menus 5", "Yes",
                 "UserNameEntry=" + trainee, "PasswordEntry=password2", "login", Otp(trainee), "Login");
             Assert.Contains("Asha Rao", output);
             Assert.Contains("[address: 1 MG Road]", output);
+            Assert.Contains(Failed, output);
             Assert.Contains("** : Successfully Updated", output);
             Assert.Contains("** : Password Changed Successfully", output);
             Assert.IsType<trainee_masterpage>(Application.Current.MainPage);
@@ -236,7 +257,9 @@ namespace altevik.Tests
         public void A_trainer_registers_interest_in_a_topic_and_cancels_it()
         {
             var email = Register("Trainer");
-            var output = Session(LogIn("Trainer", email), "topiclist5 1", "Yes", "register", "Yes", "menus_trainner 2", "topiclist8 1", "Yes");
+            var output = Session(LogIn("Trainer", email), Down("topiclist5 refresh"), Up("topiclist5 1"), "Yes", "register", "Yes", "menus_trainner 2",
+                Down("topiclist8 refresh"), "topiclist8 1", "Yes", Up("topiclist8 refresh"), "topiclist8 1", "Yes");
+            Assert.Equal(3, Count(output, Failed));
             Assert.Contains("Interest Registered Successfully", output);
             Assert.Contains("Topic_Code: PM101", Screen(output, "intrested_topics_trainer"));
             Assert.Contains("** : Interest Cancelled", output);
@@ -247,7 +270,8 @@ namespace altevik.Tests
         public void A_trainer_sees_and_cancels_allotted_topics()
         {
             var email = Register("Trainer", "trainer@altevik.example");
-            var output = Session(LogIn("Trainer", email), "menus_trainner 3", "topiclist10 1", "Yes", "topiclist10 refresh");
+            var output = Session(LogIn("Trainer", email), "menus_trainner 3", Down("topiclist10 refresh"), Up("topiclist10 1"), "Yes", "topiclist10 refresh");
+            Assert.Contains(Failed, output);
             Assert.Contains("Topic_Code: BW201", output);
             Assert.Contains("** : Allotted Topic Cancelled", output);
             var refreshed = Screen(output, "alloted_courses_trainer");

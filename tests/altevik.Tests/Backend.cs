@@ -21,6 +21,9 @@ namespace altevik.Tests
         readonly BlockingCollection<string> mails = new BlockingCollection<string>();
         readonly string url;
 
+        /// <summary>The base URL of the app's backend calls.</summary>
+        public string Home => url + "/Home/";
+
         public Backend()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "altevik-tests"));
@@ -38,7 +41,7 @@ namespace altevik.Tests
             };
             server.BeginOutputReadLine();
             if (!listening.Wait(TimeSpan.FromSeconds(60))) throw new TimeoutException("The backend stand-in did not start.");
-            appconstants.baseurl = url + "/Home/";
+            appconstants.baseurl = Home;
         }
 
         /// <summary>The code or password that the next mail to this address carries.</summary>

@@ -34,7 +34,8 @@ namespace altevik.Views
         }
         private async void loadtopics()
         {
-
+            try
+            {
             Loading.IsVisible = true;
 
             HttpClient client = new HttpClient();
@@ -82,6 +83,12 @@ namespace altevik.Views
                     
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         private async void topiclist8_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -92,7 +99,8 @@ namespace altevik.Views
 
             var topicco = notesp.Topic_Code;
 
-            
+            try
+            {
                 var answer = await DisplayAlert("", "Are you sure you want to cancel", "Yes", "No");
                 if (answer)
                 {
@@ -132,7 +140,12 @@ namespace altevik.Views
                         
                     }
                 }
-            
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
     }
 }

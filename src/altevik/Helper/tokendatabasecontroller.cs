@@ -62,7 +62,7 @@ namespace altevik
         {
             lock (locker)
             {
-                return database.Delete<sql_token_store>(email);
+                return database.Table<sql_token_store>().Delete(t => t.email == email);
             }
         }
 
@@ -84,7 +84,7 @@ namespace altevik
         {
             lock (locker)
             {
-                return database.Delete<sql_token_store>(token);
+                return database.Table<sql_token_store>().Delete(t => t.token == token);
             }
         }
     }

@@ -40,6 +40,8 @@ namespace altevik.Views
             bool answer=await   DisplayAlert("Alert", "Are you sure you want cancel", "Yes", "No");
             if(answer)
             {
+                try
+                {
                 Loading.IsVisible = true;
                 HttpClient client = new HttpClient();
                 client.DefaultRequestHeaders.Accept.Clear();
@@ -72,11 +74,19 @@ namespace altevik.Views
                         gettopiclist();
                     }
                 }
+                }
+                catch (Exception ex)
+                {
+                    Loading.IsVisible = false;
+                    await DisplayAlert("Alert", ex.Message, "Close");
+                }
             }
 
         }
         async void gettopiclist()
         {
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -114,6 +124,12 @@ namespace altevik.Views
                     }
 
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }

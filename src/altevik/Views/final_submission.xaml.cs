@@ -144,9 +144,10 @@ namespace altevik.Views
                     Loading.IsVisible = false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 
@@ -212,7 +213,7 @@ namespace altevik.Views
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
         private async void fromgallery()
@@ -225,7 +226,7 @@ namespace altevik.Views
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 
@@ -245,7 +246,7 @@ namespace altevik.Views
             // save the file into local storage
             var newFile = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
             using (var stream = await photo.OpenReadAsync())
-            using (var newStream = File.OpenWrite(newFile))
+            using (var newStream = File.Create(newFile))
                 await stream.CopyToAsync(newStream);
 
             paymetn_img.Source = newFile;

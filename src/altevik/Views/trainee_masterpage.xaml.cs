@@ -96,6 +96,7 @@ namespace altevik.Views
                     catch (Exception e1)
                     {
                         var e13 = e1.Message;
+                        await DisplayAlert("Alert", e13, "Close");
                     }
                 }
             }

@@ -40,6 +40,8 @@ namespace altevik.Views
             time = myorder.Time;
             if (await DisplayAlert("", "Do you want to", "Go to Payment", "Cancel"))
             {
+                try
+                {
                 Loading.IsVisible = true;
                 var client = new HttpClient();
                 client.DefaultRequestHeaders.Accept.Clear();
@@ -75,9 +77,17 @@ namespace altevik.Views
                         }
                     }
                 }
+                }
+                catch (Exception ex)
+                {
+                    Loading.IsVisible = false;
+                    await DisplayAlert("Alert", ex.Message, "Close");
+                }
             }
             else if (await DisplayAlert("", " Are you sure you want cancel", "Yes", "No"))
             {
+                try
+                {
                 Loading.IsVisible = true;
                 var client = new HttpClient();
                 client.DefaultRequestHeaders.Accept.Clear();
@@ -106,10 +116,18 @@ namespace altevik.Views
                         gettopiclist();
                     }
                 }
+                }
+                catch (Exception ex)
+                {
+                    Loading.IsVisible = false;
+                    await DisplayAlert("Alert", ex.Message, "Close");
+                }
             }
         }
         private async void gettopiclist()
         {
+            try
+            {
             Loading.IsVisible = true;
             var client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -121,6 +139,7 @@ namespace altevik.Views
             HttpResponseMessage response = await client.PostAsync("Myorders", content);
             response.EnsureSuccessStatusCode();
             string result = await response.Content.ReadAsStringAsync();
+            Loading.IsVisible = false;
             if (result != "")
             {
                 altevik.Models.Trainee_orders_model res = JsonConvert.DeserializeObject<altevik.Models.Trainee_orders_model>(result);
@@ -141,6 +160,12 @@ namespace altevik.Views
                         await DisplayAlert("Alert", "No Data Present", "Close");
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }

@@ -75,9 +75,10 @@ namespace altevik.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
 

@@ -106,6 +106,7 @@ namespace altevik.Views
                     catch (Exception ex)
                     {
                         string msg = ex.Message;
+                        await DisplayAlert("Alert", msg, "Close");
                     }
                 }
 

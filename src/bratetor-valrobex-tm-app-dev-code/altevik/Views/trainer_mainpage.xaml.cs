@@ -54,6 +54,8 @@ namespace altevik.Views
 
         async void gettopiclist()
         {
+            try
+            {
             Loading.IsVisible = true;
 
             var httpClient = new HttpClient();
@@ -91,6 +93,12 @@ namespace altevik.Views
                         await DisplayAlert("Alert", "No Data Present", "Close");
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }

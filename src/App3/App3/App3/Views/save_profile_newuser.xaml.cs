@@ -32,7 +32,7 @@ namespace altevik.Views
             catch (Exception ex)
             {
                 // The user canceled or something went wrong
-
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
         private async void fromgallery()
@@ -45,7 +45,7 @@ namespace altevik.Views
             catch (Exception ex)
             {
                 // The user canceled or something went wrong
-
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
         public object PhotoPath { get; private set; }
@@ -61,7 +61,7 @@ namespace altevik.Views
             var newFile = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, photo.FileName);
 
             using (var stream = await photo.OpenReadAsync())
-            using (var newStream = System.IO.File.OpenWrite(newFile))
+            using (var newStream = System.IO.File.Create(newFile))
                 await stream.CopyToAsync(newStream);
 
             PhotoPath = newFile;
@@ -104,7 +104,7 @@ namespace altevik.Views
                     await DisplayAlert("Alert", "Please enter all the fields", "Close");
                     return;
                 }
-                if (string.IsNullOrEmpty(imgdata.Text))
+                if (string.IsNullOrEmpty(imgdata.Text) || id_picker.SelectedItem == null)
                 {
                     Loading.IsVisible = false;
                     await DisplayAlert("Alert", "Please attach your id", "Close");
@@ -163,7 +163,7 @@ namespace altevik.Views
             catch (Exception ex)
             {
                 Loading.IsVisible = false;
-                await DisplayAlert("Alert", "Please upload compressed image", "Try again");
+                await DisplayAlert("Alert", ex.Message, "Try again");
 
             }
             

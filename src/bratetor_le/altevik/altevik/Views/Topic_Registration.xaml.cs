@@ -40,6 +40,8 @@ namespace altevik.Views
 
         private async void loadlist()
         {
+            try
+            {
             Loading.IsVisible = true;
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -75,7 +77,7 @@ namespace altevik.Views
              
 
                     Loading.IsVisible = false;
-                    if (foo.results.Count() > 0)
+                    if (foo.results != null && foo.results.Count() > 0)
                     {
                         topiclist.ItemsSource = new List<Result>(foo.results);
                     }
@@ -89,11 +91,19 @@ namespace altevik.Views
                     
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
+            }
         }
 
         private async void register_Clicked(object sender, EventArgs e)
         {
             bool op = await DisplayAlert("", "Are you sure you want to register to this topic", "Yes", "No");
+            try
+            {
             if(op == true && type == "Trainee")
             {
                 Loading.IsVisible = true;
@@ -119,7 +129,7 @@ namespace altevik.Views
                 receive_message.EnsureSuccessStatusCode();
 
                 var dataobjects = await receive_message.Content.ReadAsStringAsync();
-                if (dataobjects != null)
+                if (dataobjects != "")
                 {
                     var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
 
@@ -230,7 +240,7 @@ namespace altevik.Views
                 receive_message.EnsureSuccessStatusCode();
 
                 var dataobjects = await receive_message.Content.ReadAsStringAsync();
-                if (dataobjects != null)
+                if (dataobjects != "")
                 {
                     var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
                     if (foo.error == "Session Expired")
@@ -249,6 +259,12 @@ namespace altevik.Views
                         
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }

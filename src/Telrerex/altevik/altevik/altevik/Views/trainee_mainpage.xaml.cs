@@ -33,6 +33,8 @@ namespace altevik.Views
         private async void topiclist_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var items = e.SelectedItem as Result;
+            if (items == null)
+                return;
 
             string topic_code= items.Topic_Code;
             string topicname = items.Topic_Name;
@@ -48,6 +50,8 @@ namespace altevik.Views
         }
         private async void gettopiclist()
         {
+            try
+            {
             Loading.IsVisible = true;
             var handler2 = new HttpClient();
             handler2.DefaultRequestHeaders.Accept.Clear();
@@ -91,6 +95,12 @@ namespace altevik.Views
                     }
                 }
 
+            }
+            }
+            catch (Exception ex)
+            {
+                Loading.IsVisible = false;
+                await DisplayAlert("Alert", ex.Message, "Close");
             }
         }
     }
