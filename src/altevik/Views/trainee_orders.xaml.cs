@@ -145,12 +145,10 @@ namespace altevik.Views
                 altevik.Models.Trainee_orders_model res = JsonConvert.DeserializeObject<altevik.Models.Trainee_orders_model>(result);
                 if (!string.IsNullOrEmpty(res.error))
                 {
-                    Loading.IsVisible = false;
                     await DisplayAlert("Alert", res.error, "Close");
                 }
                 else
                 {
-                    Loading.IsVisible = false;
                     if (res.orders.myorders != null)
                         topiclist1.ItemsSource = new List<altevik.Models.Myorder>(res.orders.myorders);
 
