@@ -131,7 +131,7 @@ namespace altevik.Views
                 var dataobjects = await receive_message.Content.ReadAsStringAsync();
                 if (dataobjects != "")
                 {
-                    var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
+                    var foo = JsonConvert.DeserializeObject<error_model>(dataobjects);
 
                     if (type == "Trainee")
                     {
@@ -179,7 +179,7 @@ namespace altevik.Views
                                 var dataobjects_new = await receive_message_new.Content.ReadAsStringAsync();
                                 if (dataobjects_new != "")
                                 {
-                                    var foo_new = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects_new);
+                                    var foo_new = JsonConvert.DeserializeObject<error_model>(dataobjects_new);
                                     if(foo_new.error == "Session Expired")
                                     {
                                         Loading.IsVisible = false;
@@ -242,7 +242,7 @@ namespace altevik.Views
                 var dataobjects = await receive_message.Content.ReadAsStringAsync();
                 if (dataobjects != "")
                 {
-                    var foo = JsonConvert.DeserializeObject<erroro_model_alnelor>(dataobjects);
+                    var foo = JsonConvert.DeserializeObject<error_model>(dataobjects);
                     if (foo.error == "Session Expired")
                     {
                         App.Tokendatabasecontroller.truncatetoken();

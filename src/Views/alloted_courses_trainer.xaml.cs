@@ -132,7 +132,7 @@ namespace altevik.Views
                 {
                     Loading.IsVisible = false;
 
-                    erroro_model_alnelor res1 = JsonConvert.DeserializeObject<erroro_model_alnelor>(result);
+                    error_model res1 = JsonConvert.DeserializeObject<error_model>(result);
                     if (res1.error == "Session Expired")
                     {
                         App.Tokendatabasecontroller.truncatetoken();

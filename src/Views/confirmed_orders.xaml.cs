@@ -59,7 +59,7 @@ namespace altevik.Views
                 var responmessageerrorlog = await responseerrorlog.Content.ReadAsStringAsync();
                 if (responmessageerrorlog != "")
                 {
-                    var errorlogmodel = JsonConvert.DeserializeObject<erroro_model_alnelor>(responmessageerrorlog);
+                    var errorlogmodel = JsonConvert.DeserializeObject<error_model>(responmessageerrorlog);
                     if (errorlogmodel.error == "Session Expired")
                     {
                         Loading.IsVisible = true;

@@ -78,7 +78,7 @@ namespace altevik.Views
 
                 if (responsestring != "")
                 {
-                    erroro_model_alnelor loginAuth = JsonConvert.DeserializeObject<erroro_model_alnelor>(responsestring);
+                    error_model loginAuth = JsonConvert.DeserializeObject<error_model>(responsestring);
                     if (loginAuth.error == "Session Expired")
                     {
                         Loading.IsVisible = false;
@@ -118,7 +118,7 @@ namespace altevik.Views
                             if (responsestring1 != "")
                             {
                                 Loading.IsVisible = false;
-                                erroro_model_alnelor loginAuth2 = JsonConvert.DeserializeObject<erroro_model_alnelor>(responsestring1);
+                                error_model loginAuth2 = JsonConvert.DeserializeObject<error_model>(responsestring1);
                                 if (loginAuth2.error == "Session Expired")
                                 {
                                     Loading.IsVisible = false;
@@ -175,7 +175,7 @@ namespace altevik.Views
 
             if (responsestring != "")
             {
-                erroro_model_alnelor loginAuth = JsonConvert.DeserializeObject<erroro_model_alnelor>(responsestring);
+                error_model loginAuth = JsonConvert.DeserializeObject<error_model>(responsestring);
                 if (loginAuth.error == "Session Expired")
                 {
                     Loading.IsVisible = false;

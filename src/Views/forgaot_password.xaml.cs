@@ -79,7 +79,7 @@ namespace altevik.Views
                 var responseContent = await result.Content.ReadAsStringAsync();
                 if (responseContent != "")
                 {
-                    var resp1 = JsonConvert.DeserializeObject<erroro_model_alnelor>(responseContent);
+                    var resp1 = JsonConvert.DeserializeObject<error_model>(responseContent);
 
                     if (resp1.error != String.Empty)
                     {

@@ -123,7 +123,7 @@ namespace altevik.Views
                        
                         Loading.IsVisible = false;
 
-                        var res = Newtonsoft.Json.JsonConvert.DeserializeObject<erroro_model_alnelor>(message);
+                        var res = Newtonsoft.Json.JsonConvert.DeserializeObject<error_model>(message);
                         if (res.error == "Session Expired")
                         {
                             App.Tokendatabasecontroller.truncatetoken();

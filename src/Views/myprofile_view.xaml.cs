@@ -110,7 +110,7 @@ namespace altevik.Views
             string result = await response.Content.ReadAsStringAsync();
             if (result != "")
             {
-                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<erroro_model_alnelor>(result);
+                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<error_model>(result);
                 if (obj.error == "Session Expired")
                 {
                     Loading.IsVisible = false;
@@ -153,7 +153,7 @@ namespace altevik.Views
             string result = await response.Content.ReadAsStringAsync();
             if (result != "")
             {
-                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<erroro_model_alnelor>(result);
+                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<error_model>(result);
                 if(obj.error == "Session Expired")
                 {
                     Loading.IsVisible = false;

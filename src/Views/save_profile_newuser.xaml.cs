@@ -148,7 +148,7 @@ namespace altevik.Views
                 if (mycontent != "")
                 {
                     Loading.IsVisible = false;
-                    var res = JsonConvert.DeserializeObject<erroro_model_alnelor>(mycontent);
+                    var res = JsonConvert.DeserializeObject<error_model>(mycontent);
                     if (res.error == "Successfully Updated")
                     {
                         await DisplayAlert("Success", res.error, "Login");

@@ -55,7 +55,7 @@ namespace altevik.Views
                 string result = await response.Content.ReadAsStringAsync();
                 if (result != "")
                 {
-                    altevik.Models.erroro_model_alnelor error = JsonConvert.DeserializeObject<altevik.Models.erroro_model_alnelor>(result);
+                    altevik.Models.error_model error = JsonConvert.DeserializeObject<altevik.Models.error_model>(result);
                     if (error.error == "Session Expired")
                     {
                         Loading.IsVisible = false;
@@ -101,7 +101,7 @@ namespace altevik.Views
                 string result = await response.Content.ReadAsStringAsync();
                 if (result != "")
                 {
-                    altevik.Models.erroro_model_alnelor error = JsonConvert.DeserializeObject<altevik.Models.erroro_model_alnelor>(result);
+                    altevik.Models.error_model error = JsonConvert.DeserializeObject<altevik.Models.error_model>(result);
                     if (error.error == "Session Expired")
                     {
                         Loading.IsVisible = false;

@@ -59,7 +59,7 @@ namespace altevik.Views
                             if (responseContent != "")
                             {
                                 Loading.IsVisible = false;
-                                var selectresponse = JsonConvert.DeserializeObject<erroro_model_alnelor>(responseContent);
+                                var selectresponse = JsonConvert.DeserializeObject<error_model>(responseContent);
 
                                 if (selectresponse.error == "Registered Successfully")
                                 {

@@ -63,7 +63,7 @@ namespace altevik.Views
                 if (result != "")
                 {
                     Loading.IsVisible = false;
-                    var data = JsonConvert.DeserializeObject<erroro_model_alnelor>(result);
+                    var data = JsonConvert.DeserializeObject<error_model>(result);
                     if (data.error == "Registered Successfully")
                     {
                         await DisplayAlert("Success", data.error, "Cancel");

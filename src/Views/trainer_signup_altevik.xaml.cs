@@ -81,7 +81,7 @@ namespace altevik.Views
                 if (resres != "")
                 {
 
-                    erroro_model_alnelor errorr = JsonConvert.DeserializeObject<erroro_model_alnelor>(resres);
+                    error_model errorr = JsonConvert.DeserializeObject<error_model>(resres);
 
 
                     if (errorr.error == "Registered Successfully")

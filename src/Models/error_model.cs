@@ -1,6 +1,6 @@
 namespace altevik.Models
 {
-    public class erroro_model_alnelor
+    public class error_model
     {
         public string error { get; set; }
     }
