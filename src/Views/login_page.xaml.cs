@@ -63,7 +63,7 @@ namespace altevik.Views
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            await Navigation.PushModalAsync(new forgaot_password(type));
+            await Navigation.PushModalAsync(new forgot_password(type));
         }
     }
 }

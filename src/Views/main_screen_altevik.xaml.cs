@@ -25,7 +25,7 @@ namespace altevik.Views
                 if(await DisplayAlert("", "Signup as", "Trainee", "Trainer" ) == false){
             await Navigation.PushModalAsync(new trainer_acc_create_page());
                 }else{
-                    await Navigation.PushModalAsync(new trainer_signup_altevik());
+                    await Navigation.PushModalAsync(new trainee_signup_altevik());
                 }
 
             }catch(System.Exception){

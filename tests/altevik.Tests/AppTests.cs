@@ -98,7 +98,7 @@ namespace altevik.Tests
         public void Sign_up_pages_check_their_fields_before_the_backend()
         {
             Assert.Contains("** Alert: Please enter all the fields", Session("signup", "Trainee", "signup"));
-            Assert.IsType<trainer_signup_altevik>(Application.Current.TopPage);
+            Assert.IsType<trainee_signup_altevik>(Application.Current.TopPage);
             var output = Session("signup", "Trainer", "UserNameEntry=" + NewEmail(), "PasswordEntry=password1", "confirmPasswordEntry=password2", "signup23",
                 "PasswordEntry=short", "confirmPasswordEntry=short", "signup23");
             Assert.Contains("** Alert: Passwords are not same", output);

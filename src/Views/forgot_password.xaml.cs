@@ -12,11 +12,11 @@ using Xamarin.Forms.Xaml;
 namespace altevik.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class forgaot_password : ContentPage
+    public partial class forgot_password : ContentPage
     {
         public string type;
 
-        public forgaot_password(string type1)
+        public forgot_password(string type1)
         {
             InitializeComponent();
             type = type1;

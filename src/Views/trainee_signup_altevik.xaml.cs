@@ -10,9 +10,9 @@ using Xamarin.Forms.Xaml;
 namespace altevik.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class trainer_signup_altevik : ContentPage
+    public partial class trainee_signup_altevik : ContentPage
     {
-        public trainer_signup_altevik()
+        public trainee_signup_altevik()
         {
             InitializeComponent();
             Loading.IsVisible = false;

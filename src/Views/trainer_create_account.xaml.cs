@@ -12,9 +12,9 @@ namespace altevik.Views
 
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class traineer_create_account : ContentPage
+    public partial class trainer_create_account : ContentPage
     {
-        public traineer_create_account()
+        public trainer_create_account()
         {
             InitializeComponent();
             Loading.IsVisible = false;
