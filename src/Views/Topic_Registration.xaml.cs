@@ -48,38 +48,38 @@ namespace altevik.Views
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             client.BaseAddress = new Uri(appconstants.baseurl);
 
-            var bon = new topicregistration_model
+            var data = new topicregistration_model
             {
                 token = token,
                 type = type,
                 Topic_Code = topic_code
                
             };
-            var json = JsonConvert.SerializeObject(bon);
+            var json = JsonConvert.SerializeObject(data);
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
             HttpResponseMessage receive_message;
             receive_message = await client.PostAsync("CourceDetails", content);
             receive_message.EnsureSuccessStatusCode();
 
-            var dataobjects = await receive_message.Content.ReadAsStringAsync();
-            if (dataobjects != "")
+            var result = await receive_message.Content.ReadAsStringAsync();
+            if (result != "")
             {
-                var foo = JsonConvert.DeserializeObject<topic_details_model>(dataobjects);
+                var res = JsonConvert.DeserializeObject<topic_details_model>(result);
 
-               if (!string.IsNullOrEmpty(foo.error))
+               if (!string.IsNullOrEmpty(res.error))
                 {
                     Loading.IsVisible = false;
-                    await DisplayAlert("Alert", foo.error, "Close");
+                    await DisplayAlert("Alert", res.error, "Close");
                 }
                 else
                 {
              
 
                     Loading.IsVisible = false;
-                    if (foo.results != null && foo.results.Count() > 0)
+                    if (res.results != null && res.results.Count() > 0)
                     {
-                        topiclist.ItemsSource = new List<Result>(foo.results);
+                        topiclist.ItemsSource = new List<Result>(res.results);
                     }
                     else
                     {
@@ -112,7 +112,7 @@ namespace altevik.Views
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 client.BaseAddress = new Uri(appconstants.baseurl);
 
-                var bon = new topic_regisrtation
+                var data = new topic_regisrtation
                 {
                     token = token,
                     type = type,
@@ -120,7 +120,7 @@ namespace altevik.Views
                     topic_code= topic_code
 
                 };
-                var json = JsonConvert.SerializeObject(bon);
+                var json = JsonConvert.SerializeObject(data);
                 var images = string.Empty;
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
                 
@@ -128,18 +128,18 @@ namespace altevik.Views
                 receive_message = await client.PostAsync("Topic_Register", content);
                 receive_message.EnsureSuccessStatusCode();
 
-                var dataobjects = await receive_message.Content.ReadAsStringAsync();
-                if (dataobjects != "")
+                var result = await receive_message.Content.ReadAsStringAsync();
+                if (result != "")
                 {
-                    var foo = JsonConvert.DeserializeObject<error_model>(dataobjects);
+                    var res = JsonConvert.DeserializeObject<error_model>(result);
 
                     if (type == "Trainee")
                     {
-                        if (foo.error == "Session Expired")
+                        if (res.error == "Session Expired")
                         {
                             Loading.IsVisible = false;
                             App.Tokendatabasecontroller.truncatetoken();
-                            await DisplayAlert("",foo.error,"close");
+                            await DisplayAlert("",res.error,"close");
                             Application.Current.MainPage = new main_screen_altevik();
                             return;
 
@@ -147,7 +147,7 @@ namespace altevik.Views
                         else
                         {
                             Loading.IsVisible = false;
-                            bool op1 = await DisplayAlert("", foo.error, "Yes", "No");
+                            bool op1 = await DisplayAlert("", res.error, "Yes", "No");
                             if (op1)
                             {
 
@@ -158,7 +158,7 @@ namespace altevik.Views
                                 client1.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                                 client1.BaseAddress = new Uri(appconstants.baseurl);
 
-                                var bon_new = new topic_regisrtation
+                                var data_new = new topic_regisrtation
                                 {
                                     token = token,
 
@@ -166,7 +166,7 @@ namespace altevik.Views
                                     type = type
 
                                 };
-                                var json_new = JsonConvert.SerializeObject(bon_new);
+                                var json_new = JsonConvert.SerializeObject(data_new);
 
                                 var content_new = new StringContent(json_new, Encoding.UTF8, "application/json");
 
@@ -176,29 +176,29 @@ namespace altevik.Views
 
                                
 
-                                var dataobjects_new = await receive_message_new.Content.ReadAsStringAsync();
-                                if (dataobjects_new != "")
+                                var result_new = await receive_message_new.Content.ReadAsStringAsync();
+                                if (result_new != "")
                                 {
-                                    var foo_new = JsonConvert.DeserializeObject<error_model>(dataobjects_new);
-                                    if(foo_new.error == "Session Expired")
+                                    var res_new = JsonConvert.DeserializeObject<error_model>(result_new);
+                                    if(res_new.error == "Session Expired")
                                     {
                                         Loading.IsVisible = false;
                                         App.Tokendatabasecontroller.truncatetoken();
-                                        await DisplayAlert("",foo_new.error,"close");
+                                        await DisplayAlert("",res_new.error,"close");
                                         Application.Current.MainPage = new main_screen_altevik();
                                     }
                                     else
                                     {
                                         Loading.IsVisible = false;
                                         
-                                        if (foo_new.error == "Verified")
+                                        if (res_new.error == "Verified")
                                         {
                                             await Navigation.PushAsync(new final_submission(token, type, topic_code, top_name, date, duration, time));
                                             
                                         }
                                         else
                                         {
-                                            await DisplayAlert("", foo_new.error, "Close");
+                                            await DisplayAlert("", res_new.error, "Close");
                                             
                                         }
 
@@ -223,7 +223,7 @@ namespace altevik.Views
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 client.BaseAddress = new Uri(appconstants.baseurl);
 
-                var bon = new trainer_intrests_model
+                var data = new trainer_intrests_model
                 {
                     token = token,
                     type = type,
@@ -231,7 +231,7 @@ namespace altevik.Views
                     venue = venue,
                     topiccode= topic_code
                 };
-                var json = JsonConvert.SerializeObject(bon);
+                var json = JsonConvert.SerializeObject(data);
                 var images = string.Empty;
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
@@ -239,22 +239,22 @@ namespace altevik.Views
                 receive_message = await client.PostAsync("Trainer_topic_register", content);
                 receive_message.EnsureSuccessStatusCode();
 
-                var dataobjects = await receive_message.Content.ReadAsStringAsync();
-                if (dataobjects != "")
+                var result = await receive_message.Content.ReadAsStringAsync();
+                if (result != "")
                 {
-                    var foo = JsonConvert.DeserializeObject<error_model>(dataobjects);
-                    if (foo.error == "Session Expired")
+                    var res = JsonConvert.DeserializeObject<error_model>(result);
+                    if (res.error == "Session Expired")
                     {
                         App.Tokendatabasecontroller.truncatetoken();
                         Loading.IsVisible = false;
-                        await DisplayAlert("", foo.error, "close");
+                        await DisplayAlert("", res.error, "close");
                         Application.Current.MainPage = new main_screen_altevik();
 
                     }
                     else
                     {
                         Loading.IsVisible = false;
-                        await DisplayAlert("", foo.error, "close");
+                        await DisplayAlert("", res.error, "close");
                         await Navigation.PopAsync();
                         
                     }

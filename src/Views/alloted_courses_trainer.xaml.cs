@@ -38,15 +38,15 @@ namespace altevik.Views
             try
             {
             Loading.IsVisible = true;
-            var operation = new HttpClient();
-            operation.DefaultRequestHeaders.Accept.Clear();
-            operation.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-            operation.BaseAddress = new Uri(appconstants.baseurl);
+            client.BaseAddress = new Uri(appconstants.baseurl);
             HttpContent content = new StringContent(JsonConvert.SerializeObject(new user_type_token() { token = token, type = type }), Encoding.UTF8, "application/json");
             string url = "Trainer_orders";
 
-            HttpResponseMessage response = await operation.PostAsync(url, content);
+            HttpResponseMessage response = await client.PostAsync(url, content);
             response.EnsureSuccessStatusCode();
 
             string result = await response.Content.ReadAsStringAsync();
@@ -104,27 +104,27 @@ namespace altevik.Views
         /// <param name="e">The <see cref="SelectedItemChangedEventArgs"/> instance containing the event data.</param>
         private async void topiclist10_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var res = e.SelectedItem as TrainerAllotedTopic;
-            if (res == null)
+            var item = e.SelectedItem as TrainerAllotedTopic;
+            if (item == null)
             {
                 return;
             }
-            string topicco = res.Topic_Code;
+            string topic_code = item.Topic_Code;
             bool answer = await DisplayAlert("", "Are you sure you want to cancel", "Yes","No");
             if (answer)
             {
                 try
                 {
                 Loading.IsVisible = true;
-                var operation = new HttpClient();
-                operation.DefaultRequestHeaders.Accept.Clear();
-                operation.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                var client = new HttpClient();
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                operation.BaseAddress = new Uri(appconstants.baseurl);
-                HttpContent content = new StringContent(JsonConvert.SerializeObject(new topicregistration_model() { token = token,type =type,topiccode=topicco }), Encoding.UTF8, "application/json");
+                client.BaseAddress = new Uri(appconstants.baseurl);
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(new topicregistration_model() { token = token,type =type,topiccode=topic_code }), Encoding.UTF8, "application/json");
                 string url = "cancel_order_trainer";
 
-                HttpResponseMessage response = await operation.PostAsync(url, content);
+                HttpResponseMessage response = await client.PostAsync(url, content);
                 response.EnsureSuccessStatusCode();
 
                 string result = await response.Content.ReadAsStringAsync();
@@ -132,16 +132,16 @@ namespace altevik.Views
                 {
                     Loading.IsVisible = false;
 
-                    error_model res1 = JsonConvert.DeserializeObject<error_model>(result);
-                    if (res1.error == "Session Expired")
+                    error_model res = JsonConvert.DeserializeObject<error_model>(result);
+                    if (res.error == "Session Expired")
                     {
                         App.Tokendatabasecontroller.truncatetoken();
-                        await DisplayAlert("", res1.error, "close");
+                        await DisplayAlert("", res.error, "close");
                         Xamarin.Forms.Application.Current.MainPage = new main_screen_altevik();
                     }
                     else
                     {
-                       await DisplayAlert("", res1.error, "Close");
+                       await DisplayAlert("", res.error, "Close");
 
                     }
                 }

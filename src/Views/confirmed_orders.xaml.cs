@@ -47,30 +47,30 @@ namespace altevik.Views
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 client.BaseAddress = new Uri(appconstants.baseurl);
-                StringContent contenterrorlog_alnelor = new StringContent(JsonConvert.SerializeObject(new topic_regisrtation
+                StringContent content = new StringContent(JsonConvert.SerializeObject(new topic_regisrtation
                 {
                     token = token,
                     topic_code = topic_cod,
                     type=type
                 }), Encoding.UTF8, "application/json");
-                HttpResponseMessage responseerrorlog = await client.PostAsync("Final_Cancel", contenterrorlog_alnelor);
+                HttpResponseMessage response = await client.PostAsync("Final_Cancel", content);
                
-                responseerrorlog.EnsureSuccessStatusCode();
-                var responmessageerrorlog = await responseerrorlog.Content.ReadAsStringAsync();
-                if (responmessageerrorlog != "")
+                response.EnsureSuccessStatusCode();
+                var result = await response.Content.ReadAsStringAsync();
+                if (result != "")
                 {
-                    var errorlogmodel = JsonConvert.DeserializeObject<error_model>(responmessageerrorlog);
-                    if (errorlogmodel.error == "Session Expired")
+                    var res = JsonConvert.DeserializeObject<error_model>(result);
+                    if (res.error == "Session Expired")
                     {
                         Loading.IsVisible = true;
                         App.Tokendatabasecontroller.truncatetoken();
-                        await DisplayAlert("", errorlogmodel.error, "close");
+                        await DisplayAlert("", res.error, "close");
                         Application.Current.MainPage = new main_screen_altevik();
                     }
                     else
                     {
                         Loading.IsVisible = false;
-                        await DisplayAlert("", errorlogmodel.error, "Close");
+                        await DisplayAlert("", res.error, "Close");
                         gettopiclist();
                     }
                 }
@@ -92,30 +92,30 @@ namespace altevik.Views
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             client.BaseAddress = new Uri(appconstants.baseurl);
-            StringContent contenterrorlog_alnelor = new StringContent(JsonConvert.SerializeObject(new user_type_token
+            StringContent content = new StringContent(JsonConvert.SerializeObject(new user_type_token
             {
                 token = token,
                 type=type
 
             }), Encoding.UTF8, "application/json");
-            HttpResponseMessage responseerrorlog = await client.PostAsync("Myorders", contenterrorlog_alnelor);
-            responseerrorlog.EnsureSuccessStatusCode();
-            var responmessageerrorlog = await responseerrorlog.Content.ReadAsStringAsync();
-            if (responmessageerrorlog != "")
+            HttpResponseMessage response = await client.PostAsync("Myorders", content);
+            response.EnsureSuccessStatusCode();
+            var result = await response.Content.ReadAsStringAsync();
+            if (result != "")
             {
-                var errorlogmodel = JsonConvert.DeserializeObject<Trainee_orders_model>(responmessageerrorlog);
-                if (!string.IsNullOrEmpty(errorlogmodel.error))
+                var res = JsonConvert.DeserializeObject<Trainee_orders_model>(result);
+                if (!string.IsNullOrEmpty(res.error))
                 {
                     Loading.IsVisible = false;
-                    await DisplayAlert("Alert", errorlogmodel.error, "Close");
+                    await DisplayAlert("Alert", res.error, "Close");
 
                 }
                 else
                 {
                     Loading.IsVisible = false;
-                    if (errorlogmodel.orders.ConfirmOrder != null)
+                    if (res.orders.ConfirmOrder != null)
                     {
-                        topiclist2.ItemsSource = new List<ConfirmOrder>(errorlogmodel.orders.ConfirmOrder);
+                        topiclist2.ItemsSource = new List<ConfirmOrder>(res.orders.ConfirmOrder);
                     }
                     else
                     {

@@ -78,12 +78,12 @@ namespace altevik.Views
 
                 if (responsestring != "")
                 {
-                    error_model loginAuth = JsonConvert.DeserializeObject<error_model>(responsestring);
-                    if (loginAuth.error == "Session Expired")
+                    error_model res = JsonConvert.DeserializeObject<error_model>(responsestring);
+                    if (res.error == "Session Expired")
                     {
                         Loading.IsVisible = false;
                         App.Tokendatabasecontroller.truncatetoken();
-                        await DisplayAlert("", loginAuth.error, "close");
+                        await DisplayAlert("", res.error, "close");
                         Application.Current.MainPage = new main_screen_altevik();
 
 
@@ -91,7 +91,7 @@ namespace altevik.Views
                     else
                     {
                         Loading.IsVisible = false;
-                        if (loginAuth.error == "Verified")
+                        if (res.error == "Verified")
                         {
                             Loading.IsVisible = true;
                             var httpClient1 = new HttpClient();
@@ -118,17 +118,17 @@ namespace altevik.Views
                             if (responsestring1 != "")
                             {
                                 Loading.IsVisible = false;
-                                error_model loginAuth2 = JsonConvert.DeserializeObject<error_model>(responsestring1);
-                                if (loginAuth2.error == "Session Expired")
+                                error_model res1 = JsonConvert.DeserializeObject<error_model>(responsestring1);
+                                if (res1.error == "Session Expired")
                                 {
                                     Loading.IsVisible = false;
                                     App.Tokendatabasecontroller.truncatetoken();
-                                    await DisplayAlert("", loginAuth2.error, "close");
+                                    await DisplayAlert("", res1.error, "close");
                                     Application.Current.MainPage = new main_screen_altevik();
                                 }
                                 else
                                 {
-                                    await DisplayAlert("", loginAuth2.error, "Close");
+                                    await DisplayAlert("", res1.error, "Close");
                                 }
 
                             }
@@ -137,7 +137,7 @@ namespace altevik.Views
                         }
                         else
                         {
-                            await DisplayAlert("", loginAuth.error, "Close");
+                            await DisplayAlert("", res.error, "Close");
                         }
                     }
 
@@ -175,25 +175,25 @@ namespace altevik.Views
 
             if (responsestring != "")
             {
-                error_model loginAuth = JsonConvert.DeserializeObject<error_model>(responsestring);
-                if (loginAuth.error == "Session Expired")
+                error_model res = JsonConvert.DeserializeObject<error_model>(responsestring);
+                if (res.error == "Session Expired")
                 {
                     Loading.IsVisible = false;
                     App.Tokendatabasecontroller.truncatetoken();
-                    await DisplayAlert("", loginAuth.error, "close");
+                    await DisplayAlert("", res.error, "close");
                     Application.Current.MainPage = new main_screen_altevik();
                     return 0;
                 }
                 else
                 {
                     Loading.IsVisible = false;
-                    if (loginAuth.error=="Verified")
+                    if (res.error=="Verified")
                     {
                         return 1;
                     }
                     else
                     {
-                        await DisplayAlert("", loginAuth.error, "Close");
+                        await DisplayAlert("", res.error, "Close");
                         return 0;
                     }
                     

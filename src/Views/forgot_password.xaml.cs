@@ -70,24 +70,24 @@ namespace altevik.Views
                   
                 };
 
-                String jsonRegistration = JsonConvert.SerializeObject(model);
+                String json = JsonConvert.SerializeObject(model);
 
-                var httpContent = new StringContent(jsonRegistration, Encoding.UTF8, "application/json");
+                var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
                 var result = await client.PostAsync("ForgotPassword", httpContent);
                 result.EnsureSuccessStatusCode();
                 var responseContent = await result.Content.ReadAsStringAsync();
                 if (responseContent != "")
                 {
-                    var resp1 = JsonConvert.DeserializeObject<error_model>(responseContent);
+                    var res = JsonConvert.DeserializeObject<error_model>(responseContent);
 
-                    if (resp1.error != String.Empty)
+                    if (res.error != String.Empty)
                     {
-                        await DisplayAlert("", resp1.error, "close");
+                        await DisplayAlert("", res.error, "close");
 
                     }
 
-                    if (resp1.error == "New Password Is Sent To your Registered MailId")
+                    if (res.error == "New Password Is Sent To your Registered MailId")
                     {
                         await Navigation.PushModalAsync(new login_page(type));
                     }

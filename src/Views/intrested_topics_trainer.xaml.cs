@@ -43,12 +43,12 @@ namespace altevik.Views
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             client.BaseAddress = new Uri(appconstants.baseurl);
-            user_type_token fm = new user_type_token() { token = token, type = type };
-            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(fm), Encoding.UTF8, "application/json");
+            user_type_token data = new user_type_token() { token = token, type = type };
+            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
-            var resultss = await client.PostAsync("Trainer_orders", content);
-            resultss.EnsureSuccessStatusCode();
-            string message = await resultss.Content.ReadAsStringAsync();
+            var response = await client.PostAsync("Trainer_orders", content);
+            response.EnsureSuccessStatusCode();
+            string message = await response.Content.ReadAsStringAsync();
             if (message != "")
             {
                 var res = Newtonsoft.Json.JsonConvert.DeserializeObject<trainer_orders_model>(message);
@@ -93,11 +93,11 @@ namespace altevik.Views
 
         private async void topiclist8_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var notesp = e.SelectedItem as TrainerOrder;
-            if (notesp == null)
+            var item = e.SelectedItem as TrainerOrder;
+            if (item == null)
                 return;
 
-            var topicco = notesp.Topic_Code;
+            var topic_code = item.Topic_Code;
 
             try
             {
@@ -112,12 +112,12 @@ namespace altevik.Views
                     client.DefaultRequestHeaders.Accept.Clear();
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     client.BaseAddress = new Uri(appconstants.baseurl);
-                    topicregistration_model fm = new topicregistration_model() { token = token, type = type,topiccode=topicco };
-                    var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(fm), Encoding.UTF8, "application/json");
+                    topicregistration_model data = new topicregistration_model() { token = token, type = type,topiccode=topic_code };
+                    var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
-                    var resultss = await client.PostAsync("cancel_order_trainer", content);
-                    resultss.EnsureSuccessStatusCode();
-                    string message = await resultss.Content.ReadAsStringAsync();
+                    var response = await client.PostAsync("cancel_order_trainer", content);
+                    response.EnsureSuccessStatusCode();
+                    string message = await response.Content.ReadAsStringAsync();
                     if (message != "")
                     {
                        

@@ -32,16 +32,16 @@ namespace altevik.Views
 
         private async void topiclist_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var items = e.SelectedItem as Result;
-            if (items == null)
+            var item = e.SelectedItem as Result;
+            if (item == null)
                 return;
 
-            string topic_code= items.Topic_Code;
-            string topicname = items.Topic_Name;
-            string date = items.Date;
-            string durat = items.Duration;
-            string time = items.Time;
-            string venue = items.Venue;
+            string topic_code= item.Topic_Code;
+            string topicname = item.Topic_Name;
+            string date = item.Date;
+            string durat = item.Duration;
+            string time = item.Time;
+            string venue = item.Venue;
             var answer = await DisplayAlert("", "Are you sure you want view and register to this topic", "Yes", "No");
             if (answer)
             {
@@ -53,22 +53,22 @@ namespace altevik.Views
             try
             {
             Loading.IsVisible = true;
-            var handler2 = new HttpClient();
-            handler2.DefaultRequestHeaders.Accept.Clear();
-            handler2.DefaultRequestHeaders.Accept.Add(
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(
             new MediaTypeWithQualityHeaderValue("application/json"));
-            handler2.BaseAddress = new Uri(appconstants.baseurl);
-            var registerData = JsonConvert.SerializeObject(new user_type_token { token = tok, type = type });
+            client.BaseAddress = new Uri(appconstants.baseurl);
+            var json = JsonConvert.SerializeObject(new user_type_token { token = tok, type = type });
 
-            var contentPost = new StringContent(registerData, Encoding.UTF8, "application/json");
-            var responsePost = await handler2.PostAsync("GetCources", contentPost);
+            var contentPost = new StringContent(json, Encoding.UTF8, "application/json");
+            var responsePost = await client.PostAsync("GetCources", contentPost);
 
             responsePost.EnsureSuccessStatusCode();
 
-            var result2 = await responsePost.Content.ReadAsStringAsync();
-            if (result2 != "")
+            var result = await responsePost.Content.ReadAsStringAsync();
+            if (result != "")
             {
-                var res = JsonConvert.DeserializeObject<topic_details_model>(result2);
+                var res = JsonConvert.DeserializeObject<topic_details_model>(result);
                 if (!string.IsNullOrEmpty(res.error))
                 {
                     Loading.IsVisible = false;

@@ -74,24 +74,24 @@ namespace altevik.Views
 
                 var content = new StringContent(JsonConvert.SerializeObject(new create_account_model { type = "Trainee",company_name = company.Text,email = UserNameEntry.Text,password = PasswordEntry.Text }), Encoding.UTF8, "application/json");
 
-                var res = await client.PostAsync("CreateAccount", content);
-                res.EnsureSuccessStatusCode();
-                string resres = await res.Content.ReadAsStringAsync();
+                var response = await client.PostAsync("CreateAccount", content);
+                response.EnsureSuccessStatusCode();
+                string result = await response.Content.ReadAsStringAsync();
                 Loading.IsVisible = false;
-                if (resres != "")
+                if (result != "")
                 {
 
-                    error_model errorr = JsonConvert.DeserializeObject<error_model>(resres);
+                    error_model data = JsonConvert.DeserializeObject<error_model>(result);
 
 
-                    if (errorr.error == "Registered Successfully")
+                    if (data.error == "Registered Successfully")
                     {
-                        await DisplayAlert("Success",errorr.error,"Ok");
+                        await DisplayAlert("Success",data.error,"Ok");
                         await Navigation.PushModalAsync(new save_profile_newuser(UserNameEntry.Text, "Trainee"));
                     }
                     else
                     {
-                        await DisplayAlert("Alert", errorr.error, "Ok");
+                        await DisplayAlert("Alert", data.error, "Ok");
                     }
 
                 }

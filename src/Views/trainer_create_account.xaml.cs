@@ -59,17 +59,17 @@ namespace altevik.Views
                             if (responseContent != "")
                             {
                                 Loading.IsVisible = false;
-                                var selectresponse = JsonConvert.DeserializeObject<error_model>(responseContent);
+                                var data = JsonConvert.DeserializeObject<error_model>(responseContent);
 
-                                if (selectresponse.error == "Registered Successfully")
+                                if (data.error == "Registered Successfully")
                                 {
-                                    await DisplayAlert("Success", selectresponse.error, "Cancel");
+                                    await DisplayAlert("Success", data.error, "Cancel");
                                     await Navigation.PushModalAsync(new save_profile_newuser(UserNameEntry.Text, "Trainer"));
 
                                 }
                                 else
                                 {
-                                    await DisplayAlert("Alert", selectresponse.error, "Cancel");
+                                    await DisplayAlert("Alert", data.error, "Cancel");
                                 }
                             }
 

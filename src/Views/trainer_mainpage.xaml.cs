@@ -63,13 +63,13 @@ namespace altevik.Views
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             httpClient.BaseAddress = new Uri(appconstants.baseurl);
             var content = new StringContent(JsonConvert.SerializeObject(new user_type_token() {token=token,type=type }), System.Text.Encoding.UTF8, "application/json");
-            var Response = await httpClient.PostAsync("GetCources", content);
-            Response.EnsureSuccessStatusCode();
-            var stringRespose = await Response.Content.ReadAsStringAsync();
+            var response = await httpClient.PostAsync("GetCources", content);
+            response.EnsureSuccessStatusCode();
+            var result = await response.Content.ReadAsStringAsync();
             
-            if(stringRespose != "")
+            if(result != "")
             {
-                topic_details_model res = JsonConvert.DeserializeObject<topic_details_model>(stringRespose);
+                topic_details_model res = JsonConvert.DeserializeObject<topic_details_model>(result);
                 if (!string.IsNullOrEmpty(res.error))
                 {
                     Loading.IsVisible = false;
