@@ -121,7 +121,6 @@ namespace altevik.Views
 
                 };
                 var json = JsonConvert.SerializeObject(data);
-                var images = string.Empty;
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
                 
                 HttpResponseMessage receive_message;
@@ -232,7 +231,6 @@ namespace altevik.Views
                     topiccode= topic_code
                 };
                 var json = JsonConvert.SerializeObject(data);
-                var images = string.Empty;
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
                 HttpResponseMessage receive_message;

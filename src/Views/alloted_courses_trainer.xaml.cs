@@ -44,9 +44,8 @@ namespace altevik.Views
 
             client.BaseAddress = new Uri(appconstants.baseurl);
             HttpContent content = new StringContent(JsonConvert.SerializeObject(new user_type_token() { token = token, type = type }), Encoding.UTF8, "application/json");
-            string url = "Trainer_orders";
 
-            HttpResponseMessage response = await client.PostAsync(url, content);
+            HttpResponseMessage response = await client.PostAsync("Trainer_orders", content);
             response.EnsureSuccessStatusCode();
 
             string result = await response.Content.ReadAsStringAsync();
@@ -122,9 +121,8 @@ namespace altevik.Views
 
                 client.BaseAddress = new Uri(appconstants.baseurl);
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(new topicregistration_model() { token = token,type =type,topiccode=topic_code }), Encoding.UTF8, "application/json");
-                string url = "cancel_order_trainer";
 
-                HttpResponseMessage response = await client.PostAsync(url, content);
+                HttpResponseMessage response = await client.PostAsync("cancel_order_trainer", content);
                 response.EnsureSuccessStatusCode();
 
                 string result = await response.Content.ReadAsStringAsync();

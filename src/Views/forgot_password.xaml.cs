@@ -28,7 +28,6 @@ namespace altevik.Views
         {
             var current = Connectivity.NetworkAccess;
 
-            var profiles = Connectivity.ConnectionProfiles;
             if (current == NetworkAccess.Internet)
             {
                 return true;

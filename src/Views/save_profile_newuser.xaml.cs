@@ -67,9 +67,7 @@ namespace altevik.Views
             PhotoPath = newFile;
 
             filename.Text = photo.FileName;
-            var sc = System.IO.File.ReadAllBytes(newFile);
-            string s = Convert.ToBase64String(sc);
-            imgdata.Text = s;
+            imgdata.Text = Convert.ToBase64String(System.IO.File.ReadAllBytes(newFile));
         }
 
         private async void Button_Clicked(object sender, EventArgs e)

@@ -44,7 +44,6 @@ namespace altevik.Views
             var item = (MasterPageItem)e.SelectedItem;
             if (item.Title == "Home")
             {
-                var page = item.TargetType;
                 Detail = new NavigationPage(new trainee_mainpage(tok, type)) { BarBackgroundColor = Color.FromHex("#4252af") };
                 IsPresented = false;
             }
@@ -95,8 +94,7 @@ namespace altevik.Views
                     }
                     catch (Exception e1)
                     {
-                        var e13 = e1.Message;
-                        await DisplayAlert("Alert", e13, "Close");
+                        await DisplayAlert("Alert", e1.Message, "Close");
                     }
                 }
             }

@@ -40,7 +40,6 @@ namespace altevik.Views
             var menu = (MasterPageItem)e.SelectedItem;
             if (menu.Title == "Home")
             {
-                var menuHome = menu.TargetType;
                 Detail = new NavigationPage(new trainer_mainpage(tok, type))
                 {
                     BarBackgroundColor = Xamarin.Forms.Color.FromHex("#4252af")
@@ -49,7 +48,6 @@ namespace altevik.Views
             }
             else if (menu.Title == "Intrested")
             {
-                var menuHome = menu.TargetType;
                 Detail = new NavigationPage(new intrested_topics_trainer(tok, type))
                 {
                     BarBackgroundColor = Xamarin.Forms.Color.FromHex("#4252af")
@@ -105,8 +103,7 @@ namespace altevik.Views
                     }
                     catch (Exception ex)
                     {
-                        string msg = ex.Message;
-                        await DisplayAlert("Alert", msg, "Close");
+                        await DisplayAlert("Alert", ex.Message, "Close");
                     }
                 }
 
